@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using TypeLog = LogHelp.LogManager.TypeLog;
 
 namespace WSValvalixConsole
 {

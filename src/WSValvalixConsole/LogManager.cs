@@ -1,0 +1,12 @@
+namespace LogHelp
+{
+    public class LogManager
+    {
+        public enum TypeLog
+        {
+            Error,
+            Information,
+            Warning
+        }
+    }
+}
