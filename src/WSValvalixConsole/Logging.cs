@@ -42,9 +42,7 @@ namespace WSValvalixConsole
                                     tipo = str.Substring(0x13, 5),
                                     messaggio = str.Substring(0x18)
                                 };
-                                // The type slice keeps its padding, so only an exact " err "
-                                // matches.
-                                if (item.tipo == " err ")
+                                if (item.tipo == " ERR ")
                                 {
                                     item.tipo = "ERRORE";
                                 }

@@ -131,11 +131,11 @@ namespace WSValvalixConsole
 
         private static string SetPath(string lvPath)
         {
-            int li_len = lvPath.LastIndexOf(@"\");
+            int li_len = lvPath.LastIndexOf(Path.DirectorySeparatorChar);
 
             if (li_len < lvPath.Length - 1)
             {
-                lvPath += @"\";
+                lvPath += Path.DirectorySeparatorChar;
             }
 
             return lvPath;
@@ -153,7 +153,7 @@ namespace WSValvalixConsole
             }
             catch (Exception ex)
             {
-                CreateEventLog(LogHelp.LogManager.TypeLog.Error, @"Errore in cancellazione file " + Scheduler.csWorkingPath + @"\" + filesend + " ERR : " + ex.Message);
+                CreateEventLog(LogHelp.LogManager.TypeLog.Error, @"Errore in cancellazione file " + Path.Combine(Scheduler.csWorkingPath, filesend) + " ERR : " + ex.Message);
             }
             return;
         }
@@ -265,7 +265,7 @@ namespace WSValvalixConsole
                     CreateEventLog(LogHelp.LogManager.TypeLog.Information, @"Inviato file " + FileSend + ". Protocollo di invio: " + lvMessage);
                 }
 
-                DeleteFile(fullpath+@"\" + FileSend);
+                DeleteFile(Path.Combine(fullpath, FileSend));
 
             }
             catch (Exception ex)
@@ -370,8 +370,8 @@ namespace WSValvalixConsole
 
                 if (Scheduler.csCancellaFileOriginali)
                 {
-                    DeleteFile(fullpath + @"\" + FileTesta);
-                    DeleteFile(fullpath + @"\" + FileRighe);
+                    DeleteFile(Path.Combine(fullpath, FileTesta));
+                    DeleteFile(Path.Combine(fullpath, FileRighe));
                 }
 
             }
@@ -382,8 +382,8 @@ namespace WSValvalixConsole
                 CreateEventLog(LogHelp.LogManager.TypeLog.Error, @"Errore in SendFileVenditaFidelity. ERROR: " + ex.Message);
             }
 
-            DeleteFile (fullpath + @"\Invio.txt");
-            DeleteFile (fullpath + @"\" + filezip);
+            DeleteFile (Path.Combine(fullpath, "invio.txt"));
+            DeleteFile (Path.Combine(fullpath, filezip));
 
             return lbRetOperation;
         }
@@ -425,7 +425,7 @@ namespace WSValvalixConsole
 
                 if (Scheduler.csCancellaFileOriginali)
                 {
-                    DeleteFile(fullpath + @"\" + lvFileInfoCard);
+                    DeleteFile(Path.Combine(fullpath, lvFileInfoCard));
                 }
 
             }
@@ -453,7 +453,6 @@ namespace WSValvalixConsole
             {
                 string sNameFile = string.Empty;
                 
-                Inviati = false;
                 lvDir = new DirectoryInfo(Scheduler.csWorkingPath);
                 lvFiles = lvDir.GetFiles("info_card.txt");
                 
@@ -532,7 +531,7 @@ namespace WSValvalixConsole
 
                 if (Scheduler.csCancellaFileOriginali)
                 {
-                    DeleteFile(fullpath + @"\" + FileXml);
+                    DeleteFile(Path.Combine(fullpath, FileXml));
                 }
             }
             catch (Exception ex)
@@ -739,7 +738,7 @@ namespace WSValvalixConsole
             {
                 try
                 {
-                    FileStream lvFS = new FileStream(Path.Combine(Scheduler.csWorkingPath, "INVIO.TXT"), FileMode.Create, FileAccess.Write, FileShare.None);
+                    FileStream lvFS = new FileStream(Path.Combine(Scheduler.csWorkingPath, "invio.txt"), FileMode.Create, FileAccess.Write, FileShare.None);
                     StreamWriter lvSw = new StreamWriter(lvFS);
                     string lvStrWr = Scheduler.csUserId + "\t";
                     //Datetime in formato "s" => 2006-04-10T17:35:46
@@ -840,7 +839,7 @@ namespace WSValvalixConsole
                 }
             }
 
-            coll.Add("Invio.txt");
+            coll.Add("invio.txt");
             string[] result = new string[coll.Count];
             coll.CopyTo(result, 0);
             return result;
@@ -959,7 +958,7 @@ namespace WSValvalixConsole
                 lvFiles = FileDaInviare();
                 foreach (string lvFile in lvFiles)
                 {
-                    lvFileInfo = new FileInfo(Scheduler.csWorkingPath + @"\" + lvFile);
+                    lvFileInfo = new FileInfo(Path.Combine(Scheduler.csWorkingPath, lvFile));
                     if (lvFileInfo.Exists == true && lvFileInfo.Name.ToUpper() != "INVIO.TXT")
                     {
                         lalFileDaSpedire.Add(lvFileInfo.FullName);
@@ -1034,7 +1033,6 @@ namespace WSValvalixConsole
 
             try
             {
-                Inviati = false;
                 dir = new DirectoryInfo(Scheduler.csWorkingPath);
 
                 if (string.IsNullOrEmpty(csFileNameTeste) == true || string.IsNullOrEmpty(csFileNameRighe)==true)
@@ -1045,7 +1043,7 @@ namespace WSValvalixConsole
                 {
                     files = new FileInfo[2];
 
-                    files[0] = new FileInfo(csWorkingPath + @"\" + csFileNameTeste);
+                    files[0] = new FileInfo(Path.Combine(csWorkingPath, csFileNameTeste));
 
                     if (files[0].Exists == false)
                     {
@@ -1053,7 +1051,7 @@ namespace WSValvalixConsole
                         return false;
                     }
 
-                    files[1] = new FileInfo(csWorkingPath + @"\" + csFileNameRighe);
+                    files[1] = new FileInfo(Path.Combine(csWorkingPath, csFileNameRighe));
                     if (files[1].Exists == false)
                     {
                         CreateEventLog(LogHelp.LogManager.TypeLog.Error, "File " + files[1].Name + " non presente nella cartella locale " + Scheduler.csWorkingPath);
@@ -1087,7 +1085,7 @@ namespace WSValvalixConsole
                         if (!lalFileDaSpedire.Contains("invio.txt"))
                         {
                             CreazioneFileInvio();
-                            lalFileDaSpedire.Add(csWorkingPath + @"\invio.txt");
+                            lalFileDaSpedire.Add(Path.Combine(csWorkingPath, "invio.txt"));
                         }
 
                         if (Utility.ComprimiFile(Path.GetFullPath("."), Scheduler.csWorkingPath, archivio, lalFileDaSpedire, ref lvMessage) == true)
@@ -1159,7 +1157,6 @@ namespace WSValvalixConsole
             string righe = string.Empty;
             try
             {
-                Inviati = false;
                 dir = new DirectoryInfo(Scheduler.csWorkingPath);
                 if (string.IsNullOrEmpty(csFileNameTeste) == true || string.IsNullOrEmpty(csFileNameRighe)==true)
                 {
@@ -1169,7 +1166,7 @@ namespace WSValvalixConsole
                 {
                     files = new FileInfo[1];
 
-                    files[0] = new FileInfo(csWorkingPath + @"\" + csFileNameTeste);
+                    files[0] = new FileInfo(Path.Combine(csWorkingPath, csFileNameTeste));
 
                     if (files[0].Exists == false)
                     {
@@ -1211,7 +1208,7 @@ namespace WSValvalixConsole
                         if (!lalFileDaSpedire.Contains("invio.txt"))
                         {
                             CreazioneFileInvio();
-                            lalFileDaSpedire.Add(csWorkingPath + @"\invio.txt");
+                            lalFileDaSpedire.Add(Path.Combine(csWorkingPath, "invio.txt"));
                         }
 
                         if (Utility.ComprimiFile(Path.GetFullPath("."), Scheduler.csWorkingPath, archivio, lalFileDaSpedire, ref lvMessage) == true)
@@ -1269,7 +1266,6 @@ namespace WSValvalixConsole
 
             try
             {
-                Inviati = false;
                 DirectoryInfo dir = new DirectoryInfo(Scheduler.csWorkingPath);
                 FileInfo[] lvFiles;
                 if (string.IsNullOrEmpty(csFileNameTeste) == true || string.IsNullOrEmpty(csFileNameRighe) == true)
@@ -1280,7 +1276,7 @@ namespace WSValvalixConsole
                 {
                     lvFiles = new FileInfo[1];
 
-                    lvFiles[0] = new FileInfo(csWorkingPath + @"\" + csFileNameTeste);
+                    lvFiles[0] = new FileInfo(Path.Combine(csWorkingPath, csFileNameTeste));
 
                     if (lvFiles[0].Exists == false)
                     {
@@ -1815,7 +1811,7 @@ namespace WSValvalixConsole
 
             if (Scheduler.GetValidateUser(Scheduler.csUserId, Scheduler.csPwd) == false)
             {
-                CreateEventLog(LogHelp.LogManager.TypeLog.Information, "Connessione non disponibile all'avvio");
+                CreateEventLog(LogHelp.LogManager.TypeLog.Information, "Connessione non disponibile all'avvio: " + Scheduler.csMessage);
                 SetNotifyIcon(Scheduler.csMessage, IconNotifyError.Errore);
             }
             else
@@ -1856,7 +1852,7 @@ namespace WSValvalixConsole
                         lvStartInfo = new ProcessStartInfo();
                         lvStartInfo.WorkingDirectory = csWorkingPath;
                         lvStartInfo.FileName = Path.Combine(Path.GetFullPath(@"."), "7z.exe");
-                        lvStartInfo.Arguments = @" e " + @"""" +  Path.Combine(csWorkingPath, fi.Name) + @""" ";
+                        lvStartInfo.Arguments = @" e " + @"""" +  fi.FullName + @""" ";
                         lvStartInfo.UseShellExecute = true;
                         lvStartInfo.WindowStyle = ProcessWindowStyle.Hidden;
                         Process.Start(lvStartInfo).WaitForExit();

@@ -41,7 +41,7 @@ namespace WSValvalixConsole
             string lvArgs = @"a -t7z """ + lvFileArchivio + @"""";
             foreach (string lvFile in lalFiles)
             {
-                lvArgs += @" """ + Path.GetFullPath(Path.Combine(lvWorkingPath, lvFile)) + @"""";
+                lvArgs += @" """ + Path.GetFullPath(lvFile) + @"""";
             }
             File.Delete(lvFileArchivio);
             return Esegui7z(lvProgramPath, lvWorkingPath, lvArgs, ref lvMessage);
