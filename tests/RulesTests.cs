@@ -88,6 +88,15 @@ namespace WSValvalixConsole.Tests
             Assert.Contains("<altro a=\"1\" />", File.ReadAllText(Path.Combine(folder, "Prova.xml")));
             Assert.False(new ConfigurationManager.ConfigurationManager(folder, "Manca.xml").Save());
             Directory.Delete(folder, true);
+
+            string besideLibrary = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ProvaAccanto.xml");
+            File.WriteAllText(besideLibrary, "<configuration><appSettings><add key=\"userid\" value=\"F0009\" /></appSettings></configuration>");
+            var beside = new ConfigurationManager.ConfigurationManager("ProvaAccanto.xml");
+            Assert.Equal("F0009", beside.AppSettings["userid"]);
+            beside.AppSettings["pwd"] = "segreta";
+            Assert.True(beside.Save());
+            Assert.Contains("value=\"segreta\"", File.ReadAllText(besideLibrary));
+            File.Delete(besideLibrary);
         }
     }
 }

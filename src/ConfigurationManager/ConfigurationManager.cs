@@ -25,7 +25,7 @@ namespace ConfigurationManager
                 _appSettings = new NameValueCollection();
                 // The file is looked up beside the executing assembly, not in the working
                 // directory.
-                _PathConfig = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath) + "\\" + _configFile;
+                _PathConfig = Path.Combine(Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath), _configFile);
                 if (File.Exists(_PathConfig))
                 {
                     XmlDocument oDoc = new XmlDocument();
