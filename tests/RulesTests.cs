@@ -87,6 +87,8 @@ namespace WSValvalixConsole.Tests
             Assert.Equal("segreta", new ConfigurationManager.ConfigurationManager(folder, "Prova.xml").AppSettings["pwd"]);
             Assert.Contains("<altro a=\"1\" />", File.ReadAllText(Path.Combine(folder, "Prova.xml")));
             Assert.False(new ConfigurationManager.ConfigurationManager(folder, "Manca.xml").Save());
+            Assert.True(settings.Save());
+            Assert.Equal("F0001", new ConfigurationManager.ConfigurationManager(folder, "Prova.xml").AppSettings["userid"]);
             Directory.Delete(folder, true);
 
             string besideLibrary = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ProvaAccanto.xml");

@@ -9,17 +9,16 @@ namespace ConfigurationManager
     public class ConfigurationManager
     {
         /// <summary>
-        /// The collection is static, so every instance shares it and the last constructor to run
-        /// replaces the settings of all others.
+        /// Each instance holds the settings of its own file.
         /// </summary>
-        private static NameValueCollection _appSettings = new NameValueCollection();
+        private NameValueCollection _appSettings = new NameValueCollection();
         private static string _configFile;
         private string _PathConfig;
 
         public ConfigurationManager(string configname)
         {
             _configFile = configname;
-            // An empty name leaves the previous settings and path in place.
+            // An empty name reads nothing and leaves no path to save to.
             if (configname.Length > 0)
             {
                 _appSettings = new NameValueCollection();
