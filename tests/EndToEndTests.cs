@@ -19,7 +19,7 @@ namespace WSValvalixConsole.Tests
                 new Random(1).NextBytes(big);
                 File.WriteAllBytes(Path.Combine(shop.Work, "grande.dat"), big);
                 shop.SevenZip(shop.Work, "a -mx0 grande.7z grande.dat");
-                File.Delete(Path.Combine(shop.Work, "grande.dat"));
+                File.WriteAllText(Path.Combine(shop.Work, "grande.dat"), "vecchio");
                 Process program = shop.Start();
                 Shop.WaitFor(() => shop.RemoteLog.Contains("F0001\tStart: 1.0.0.0"), "Start in the remote log");
                 Shop.WaitFor(() => !File.Exists(Path.Combine(shop.Work, "grande.7z")), "the big archive to be unpacked");
@@ -83,7 +83,9 @@ namespace WSValvalixConsole.Tests
                 Assert.False(File.Exists(Path.Combine(shop.Work, "Reparto.txt")));
                 Assert.False(File.Exists(Path.Combine(shop.Work, "mancanti.txt")));
 
+                shop.Put("TesteAcquisti000002.txt", "A2");
                 Assert.Equal(0, shop.Run("-inviaora"));
+                Assert.True(File.Exists(Path.Combine(shop.Work, "TesteAcquisti000002.txt")), "a purchase header waits for its lines");
                 Assert.Equal("C", Shop.Read(Path.Combine(shop.Work, "carte.txt")));
                 Assert.Equal("D", Shop.Read(Path.Combine(shop.Work, "filagg.txt")));
                 Assert.Equal("M", Shop.Read(Path.Combine(shop.Work, "mancanti.txt")));
@@ -101,6 +103,39 @@ namespace WSValvalixConsole.Tests
                 Assert.True(File.Exists(shop.Uploaded("VENDITE000001.7z")));
                 Assert.False(File.Exists(shop.Uploaded("VENDITE000002.7z")));
                 Assert.True(File.Exists(Path.Combine(shop.Work, "TesteVendite000002.txt")));
+
+                File.Delete(Path.Combine(shop.Folder, "ValvalixConsole.log"));
+                Process program = shop.Start("-V", "TesteVendite000002.txt,RigheVendite000002.txt");
+                Shop.WaitFor(() => shop.Log.Contains("Validazione accesso al servizio"), "the start with the pair as a separate argument", 20);
+                Assert.False(program.HasExited);
+            }
+            using (var shop = new Shop(pwd: "sbagliata"))
+            {
+                shop.Put("TesteFidelity20261213000000.txt", "G;" + Shop.Card, "RigheFidelity20261213000000.txt", "RG");
+                Assert.Equal(0, shop.Run("-V TesteFidelity20261213000000.txt,RigheFidelity20261213000000.txt"));
+                Assert.Contains("Credenziali di accesso non valide", shop.Log);
+                Assert.Equal(2, Directory.GetFiles(shop.Work, "*Fidelity20261213000000.txt").Length);
+            }
+        }
+
+        [Fact]
+        public void ExchangeKeepsWhatItDidNotSend()
+        {
+            using (var shop = new Shop())
+            {
+                shop.Put("info_card.txt", "2900000000099\n", "TesteFidelity20261213000002.xml", "<Vendita><Card>2900000000099</Card></Vendita>",
+                    "TesteVendite000001.txt", "T1", "RigheVendite000001.txt", "R1", "TesteAcquisti000001.txt", "A1", "RigheAcquisti000001.txt", "RA1");
+                File.Move(Path.Combine(shop.Folder, "7z.exe"), Path.Combine(shop.Folder, "7z.bak"));
+                Assert.Equal(0, shop.Run("-inviaora"));
+                Assert.Contains("Errore file archivio", shop.Log);
+                Assert.Equal(6, Directory.GetFiles(shop.Work).Count(f => !f.EndsWith("invio.txt")));
+
+                File.Move(Path.Combine(shop.Folder, "7z.bak"), Path.Combine(shop.Folder, "7z.exe"));
+                shop.Set("cancella_file_originali", "false");
+                Assert.Equal(0, shop.Run("-inviaora"));
+                Assert.True(File.Exists(shop.Uploaded("ACQUISTI000001.7z")));
+                Assert.True(File.Exists(Path.Combine(shop.Work, "TesteAcquisti000001.txt")));
+                Assert.True(File.Exists(Path.Combine(shop.Work, "RigheAcquisti000001.txt")));
             }
         }
 
@@ -127,7 +162,7 @@ namespace WSValvalixConsole.Tests
                     Thread.Sleep(1000);
                 }
                 DateTime now = DateTime.Now;
-                shop.Set("batch_file", shop.Script("echo \"$1\" >> eseguito.txt"), "batch_path", shop.Work, "batch_param", "notte",
+                shop.Set("batch_file", shop.Script("yes | head -c 300000; echo \"$1\" >> eseguito.txt"), "batch_path", shop.Work, "batch_param", "notte",
                     "batch_Day", "1111111".Remove((int) now.DayOfWeek, 1).Insert((int) now.DayOfWeek, "2"), "batch_Time", "00:00," + now.ToString("HH:mm"));
                 shop.Start();
                 Shop.WaitFor(() => shop.RemoteLog.Contains("F0001\tBatch ("), "the batch's result in the remote log");

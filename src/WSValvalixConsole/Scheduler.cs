@@ -8,6 +8,7 @@ using System.Drawing;
 using System.IO;
 using System.IO.Compression;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Timers;
 using System.Web.Services.Protocols;
@@ -368,7 +369,7 @@ namespace WSValvalixConsole
                     }
                 }
 
-                if (Scheduler.csCancellaFileOriginali)
+                if (Scheduler.csCancellaFileOriginali && lbRetOperation)
                 {
                     DeleteFile(Path.Combine(fullpath, FileTesta));
                     DeleteFile(Path.Combine(fullpath, FileRighe));
@@ -413,7 +414,7 @@ namespace WSValvalixConsole
                 lvXmlInfoCard = csWsTransfer.UploadInfoCardFid(lbFileCopy, lvFileInfoCard, ref lvErrorMessage);
                 if (string.IsNullOrEmpty (lvXmlInfoCard) == false )
                 {
-                    if (CreaFileCards(fullpath, lvXmlInfoCard) == false)
+                    if ((lbRetOperation = CreaFileCards(fullpath, lvXmlInfoCard)) == false)
                     {
                         CreateEventLog(LogHelp.LogManager.TypeLog.Error, csMessage);
                     }
@@ -422,8 +423,12 @@ namespace WSValvalixConsole
                         CreateEventLog(LogHelp.LogManager.TypeLog.Information, "Recupero informazioni CARD");
                     }
                 }
+                else
+                {
+                    lbRetOperation = false;
+                }
 
-                if (Scheduler.csCancellaFileOriginali)
+                if (Scheduler.csCancellaFileOriginali && lbRetOperation)
                 {
                     DeleteFile(Path.Combine(fullpath, lvFileInfoCard));
                 }
@@ -431,6 +436,7 @@ namespace WSValvalixConsole
             }
             catch (Exception ex)
             {
+                lbRetOperation = false;
                 CreateEventLog(LogHelp.LogManager.TypeLog.Error, @"Errore in SendFileInfoCard. ERROR: " + ex.Message);
             }
             finally
@@ -466,7 +472,7 @@ namespace WSValvalixConsole
                     sNameFile = lvFiles[i].Name;
                 }
 
-                SendFileInfoCard(Scheduler.csWorkingPath, Scheduler.csCdFarmacia,sNameFile);
+                lbRis = SendFileInfoCard(Scheduler.csWorkingPath, Scheduler.csCdFarmacia,sNameFile);
                 if (lbRis == true)
                 {
                     if (Scheduler.csCancellaFileOriginali)
@@ -529,7 +535,7 @@ namespace WSValvalixConsole
                     CreateEventLog(LogHelp.LogManager.TypeLog.Information, "Inviati dati vendita/fidelity: " + lvFileDest);
                 }
 
-                if (Scheduler.csCancellaFileOriginali)
+                if (Scheduler.csCancellaFileOriginali && string.IsNullOrEmpty(lvRetCards) == false)
                 {
                     DeleteFile(Path.Combine(fullpath, FileXml));
                 }
@@ -938,7 +944,8 @@ namespace WSValvalixConsole
             }
             catch
             {
-
+                // Se un file da non inviare non si cancella, lo scambio si ferma e lo registra
+                throw;
             }
         }
 
@@ -1108,6 +1115,7 @@ namespace WSValvalixConsole
                         }
                         else
                         {
+                            result = false;
                             CreateEventLog(LogHelp.LogManager.TypeLog.Error, "Errore file archivio " + Path.Combine(Scheduler.csWorkingPath, archivio) + " da inviare. ERRORE  " + lvMessage);
                         }
                     }
@@ -1120,13 +1128,16 @@ namespace WSValvalixConsole
             }
             try
             {
-                //cancello h file dopo la spedizione
-                foreach (string myFiles in lalFileDaSpedire)
+                //cancello i file dopo la spedizione, se inviati
+                if (csCancellaFileOriginali == true && result == true && lalFileDaSpedire.Count >= 2)
                 {
-                    fi = new FileInfo(myFiles);
-                    if (fi.Exists == true)
+                    foreach (string myFiles in lalFileDaSpedire)
                     {
-                        fi.Delete();
+                        fi = new FileInfo(myFiles);
+                        if (fi.Exists == true)
+                        {
+                            fi.Delete();
+                        }
                     }
                 }
             }
@@ -1234,6 +1245,7 @@ namespace WSValvalixConsole
                         }
                         else
                         {
+                            result = false;
                             CreateEventLog(LogHelp.LogManager.TypeLog.Error, "Errore file archivio " + Path.Combine(Scheduler.csWorkingPath, archivio) + " da inviare. ERRORE  " + lvMessage);
                         }
                     }
@@ -1425,6 +1437,7 @@ namespace WSValvalixConsole
                 proc.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
                 proc.StartInfo.CreateNoWindow = false;
                 proc.Start();
+                proc.BeginOutputReadLine();
 
                 return "";
             }
@@ -1450,6 +1463,7 @@ namespace WSValvalixConsole
             }
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public static void EseguiScambioDati()
         {
             bool bSend = false;
@@ -1590,7 +1604,7 @@ namespace WSValvalixConsole
                         continue;
                     case "-V":
                         csMode = 2;
-                        string[] v = p[1].Split(',');
+                        string[] v = (p.Length > 1 ? p[1] : "").Split(',');
                         if (v.Length != 2)
                         {
                             continue;
@@ -1852,7 +1866,7 @@ namespace WSValvalixConsole
                         lvStartInfo = new ProcessStartInfo();
                         lvStartInfo.WorkingDirectory = csWorkingPath;
                         lvStartInfo.FileName = Path.Combine(Path.GetFullPath(@"."), "7z.exe");
-                        lvStartInfo.Arguments = @" e " + @"""" +  fi.FullName + @""" ";
+                        lvStartInfo.Arguments = @" e -y " + @"""" +  fi.FullName + @""" ";
                         lvStartInfo.UseShellExecute = true;
                         lvStartInfo.WindowStyle = ProcessWindowStyle.Hidden;
                         Process.Start(lvStartInfo).WaitForExit();
